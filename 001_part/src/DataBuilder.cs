@@ -602,7 +602,7 @@ public sealed class DataBuilder : TypeModel
     /// <summary>
     /// Keys outside 0..3 write nothing.
     /// </summary>
-    protected internal override void Serialize(int key, object value, ProtoWriter writer)
+    protected override void Serialize(int key, object value, ProtoWriter writer)
     {
         switch (key)
         {
@@ -624,7 +624,7 @@ public sealed class DataBuilder : TypeModel
     /// A null value means a fresh object is built. A non-null value is merged into, so existing
     /// fields not present in the stream keep their values.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, ProtoReader reader)
+    protected override object Deserialize(int key, object value, ProtoReader reader)
     {
         switch (key)
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using PriveLio;
 using PriveLio.Diagnostics;
+using Data;
 
 /// <summary>
 /// Scene handler for the skin list. It builds the widgets once and reuses them on later entries.
