@@ -77,6 +77,8 @@ namespace PriveLio
 
 		public static readonly List<Entry> Scheduled = new List<Entry>();
 
+		static Alarm() { Engine.OnReset += Scheduled.Clear; }
+
 		public static void Register(string id, string title, string content, DateTime time, bool repeat)
 		{
 			Scheduled.Add(new Entry { id = id, title = title, content = content, time = time });
@@ -98,6 +100,8 @@ public static class BMTerms
 public static class BannerAnchor
 {
 	public static bool BannerActive = true;
+
+	static BannerAnchor() { Engine.OnReset += () => BannerActive = true; }
 }
 
 /// <summary>Sound stand-in: keeps what plays; the two switches are kept in PlayerPrefs.</summary>
@@ -105,6 +109,8 @@ public static class BMSoundHelper
 {
 	public static readonly List<string> Played = new List<string>();
 	static readonly HashSet<string> playing = new HashSet<string>();
+
+	static BMSoundHelper() { Engine.OnReset += () => { Played.Clear(); playing.Clear(); }; }
 
 	public static bool EnableSFX
 	{
