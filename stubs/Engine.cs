@@ -192,7 +192,15 @@ namespace UnityEngine
 			while (!done && stack.Count > 0)
 			{
 				IEnumerator top = stack.Peek();
-				if (!top.MoveNext())
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e)
+				{
+					// As the engine does, an exception ends the coroutine and is logged.
+					Debug.Log(e);
+					break;
+				}
+				if (!more)
 				{
 					stack.Pop();
 					continue;
@@ -294,7 +302,7 @@ namespace UnityEngine
 			if (mi == null) return;
 			object[] args = mi.GetParameters().Length == 0 ? null : new object[] { arg };
 			try { mi.Invoke(target, args); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			catch (TargetInvocationException e) { Debug.Log(e.InnerException); }
 		}
 	}
 }

@@ -37,12 +37,29 @@ public class tk2dUIItem : MonoBehaviour
 	public GameObject sendMessageTarget;
 	public string SendMessageOnClickMethodName = "OnClick";
 
+	bool Hittable()
+	{
+		BoxCollider col = GetComponent<BoxCollider>();
+		return col == null || col.enabled;
+	}
+
 	/// <summary>A press and release over the item; an item whose collider is off cannot be hit.</summary>
 	public bool Press()
 	{
-		BoxCollider col = GetComponent<BoxCollider>();
-		if (col != null && !col.enabled) return false;
+		return Down() && Up();
+	}
+
+	public bool Down()
+	{
+		if (!Hittable()) return false;
 		if (OnDown != null) OnDown();
+		return true;
+	}
+
+	/// <summary>The release over the item: up, release, then the click and its message.</summary>
+	public bool Up()
+	{
+		if (!Hittable()) return false;
 		if (OnUp != null) OnUp();
 		if (OnRelease != null) OnRelease();
 		if (OnClick != null) OnClick();

@@ -66,7 +66,7 @@ public abstract class GameTest : IDisposable
 		for (int y = 0; y < GameManager.HEIGHT; y++)
 			for (int x = 0; x < GameManager.WIDTH; x++)
 			{
-				char c = y < rows.Length ? rows[rows.Length - 1 - y][x] : '#';
+				char c = y < rows.Length && x < rows[rows.Length - 1 - y].Length ? rows[rows.Length - 1 - y][x] : '#';
 				Board b = GM[x, y];
 				b.ResetBoard();
 				b.SetupBoard(c == '#' ? -2 : c == '.' ? -1 : c - '0');

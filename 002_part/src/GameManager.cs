@@ -1075,13 +1075,17 @@ public class GameManager : MonoBehaviour {
 		List<Board> colorBds = GetColorTiles();
 		string _str = string.Empty;
 		
-		// No coloured tiles left counts as perfect and is saved on the level record.
+		// No coloured tiles left counts as perfect and, in level mode, is saved on the level record.
 		if(colorBds.Count <= 0) 
 		{
 			_str = "perfect";
 			info.isPerfect = true;
-			currentLevel.record.IsPerfect = true;
-			currentLevel.SaveContext();
+			// The endless mode has no level record to mark.
+			if(GameData.IsLevelMode() == true)
+			{
+				currentLevel.record.IsPerfect = true;
+				currentLevel.SaveContext();
+			}
 		} 
 		else 
 		{
