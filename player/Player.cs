@@ -58,6 +58,13 @@ public static class Player
 		return Show();
 	}
 
+	// A toggle shows its state beside its name.
+	static string Label(tk2dUIItem item)
+	{
+		tk2dUIToggleButton toggle = item.GetComponent<tk2dUIToggleButton>();
+		return toggle == null ? item.gameObject.name : item.gameObject.name + (toggle.IsOn ? "[on]" : "[off]");
+	}
+
 	static tk2dUIItem[] Items()
 	{
 		return Scene.Top == null ? new tk2dUIItem[0] : Scene.Top.GetComponentsInChildren<tk2dUIItem>();
@@ -74,7 +81,7 @@ public static class Player
 		{
 			foreach (tk2dTextMesh text in Scene.Top.GetComponentsInChildren<tk2dTextMesh>().Where(t => t.text != ""))
 				sb.AppendFormat("  {0}: {1}\n", text.gameObject.name, Regex.Replace(text.text, @"\^C[0-9A-Fa-f]{8}", "").Replace("\n", " "));
-			sb.AppendFormat("  buttons: {0}\n", string.Join(" ", Items().Where(i => !i.GetComponent<BoxCollider>() || i.GetComponent<BoxCollider>().enabled).Select(i => i.gameObject.name)));
+			sb.AppendFormat("  buttons: {0}\n", string.Join(" ", Items().Where(i => !i.GetComponent<BoxCollider>() || i.GetComponent<BoxCollider>().enabled).Select(Label)));
 		}
 		GameManager gm = GameData.GM;
 		if (gm != null && gm.gameObject.activeInHierarchy)

@@ -32,16 +32,33 @@ public class EndlessTests : GameTest
 	public void FirstMissShowsThePenaltyHelpLaterMissesDropTiles()
 	{
 		StartEndless();
-		Layout("1.2......", ".........", ".........");
-		Do("tap 1 2");
+		string[] board = { "1.2......", ".........", "3.3.4.4.5", ".........", "5.6.6.7.7" };
+		Layout(board);
+		Do("tap 1 4");
 		Assert.True(Scene.IsPopupOpen("HelpPopup"));
 		Assert.Equal(1, PlayerPrefs.GetInt("FIRST_PENALTY"));
 		Do("click btnOK");
-		Assert.Equal(2, ColorTiles());
+		Assert.Equal(12, ColorTiles());
 
-		Do("tap 1 2");
-		Assert.Equal(4, ColorTiles());
+		Do("tap 1 4");
+		Assert.Equal(14, ColorTiles());
 		Assert.Equal(1, GM.PenaltyCount);
+
+		Layout(board);
+		GM.PenaltyCount = 5;
+		Do("tap 1 4");
+		Assert.Equal(16, ColorTiles());
+	}
+
+	[Fact]
+	public void PerfectClearAlsoGoesToTheNextSpeedWithoutALevelRecord()
+	{
+		StartEndless();
+		Layout("1.1");
+		Do("tap 1 0");
+		Wait(4);
+		Assert.Equal(1, GameData.InfiniteLevel);
+		Assert.False(Data.levelData[0].record.IsPerfect);
 	}
 
 	[Fact]

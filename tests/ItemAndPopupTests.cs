@@ -58,9 +58,13 @@ public class ItemAndPopupTests : GameTest
 		Do("click menuButton");
 		Assert.True(GM.IsStopTime);
 		float time = GM.PlayTime;
+		Transform mask = ((PlaySceneHandler)Scene.Get("PlayScene").GetComponent(typeof(PlaySceneHandler))).starMask.transform;
+		float maskX = mask.localPosition.x;
 		Wait(1);
-		Assert.Equal(time, GM.PlayTime);
+		Assert.Equal((time, maskX), (GM.PlayTime, mask.localPosition.x));
 		Do("click btnResume");
+		Wait(1);
+		Assert.True(mask.localPosition.x < maskX);
 		Assert.False(GM.IsStopTime);
 
 		Do("escape");
