@@ -137,7 +137,9 @@ public static class Player
 		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			if (line.Trim() == "quit") break;
-			Console.Write(Command(line));
+			// As the engine does, an error in the game's code is logged and play goes on.
+			try { Console.Write(Command(line)); }
+			catch (Exception e) { Console.Error.WriteLine(e); }
 		}
 	}
 }

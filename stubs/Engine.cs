@@ -34,7 +34,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public void SendMessage(string method, object arg = null) { gameObject.SendMessage(method, arg); }
 	}
 
 	public class Behaviour : Component
@@ -177,8 +176,6 @@ namespace UnityEngine
 			stack.Push(routine);
 			this.owner = owner;
 		}
-
-		public bool IsDone { get { return done; } }
 
 		internal bool Ready()
 		{
