@@ -178,9 +178,6 @@ namespace Holoville.HOTween
 		void Set(Prop p, object v)
 		{
 			PropertyInfo pi = p.member as PropertyInfo;
-			Type type = pi != null ? pi.PropertyType : ((FieldInfo)p.member).FieldType;
-			if (type == typeof(Vector2) && v is Vector3) v = (Vector2)(Vector3)v;
-			if (type == typeof(Vector3) && v is Vector2) v = (Vector3)(Vector2)v;
 			if (pi != null) pi.SetValue(target, v); else ((FieldInfo)p.member).SetValue(target, v);
 		}
 
@@ -324,7 +321,7 @@ namespace Holoville.HOTween
 		{
 			if (a is float) return (float)a + ((float)b - (float)a) * f;
 			if (a is int) return (int)Math.Round((int)a + ((int)b - (int)a) * f);
-			if (a is Vector2 && b is Vector2)
+			if (a is Vector2)
 			{
 				Vector2 u = (Vector2)a, v = (Vector2)b;
 				return new Vector2(u.x + (v.x - u.x) * f, u.y + (v.y - u.y) * f);
@@ -334,8 +331,7 @@ namespace Holoville.HOTween
 				Color c = (Color)a, d = (Color)b;
 				return new Color(c.r + (d.r - c.r) * f, c.g + (d.g - c.g) * f, c.b + (d.b - c.b) * f, c.a + (d.a - c.a) * f);
 			}
-			Vector3 x = a is Vector2 ? (Vector3)(Vector2)a : (Vector3)a;
-			Vector3 y = b is Vector2 ? (Vector3)(Vector2)b : (Vector3)b;
+			Vector3 x = (Vector3)a, y = (Vector3)b;
 			return x + (y - x) * f;
 		}
 	}
