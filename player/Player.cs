@@ -55,6 +55,8 @@ public static class Player
 			default:
 				return "commands: tap X Y, click NAME [N], escape, wait S, show, quit\n";
 		}
+		// The frame after the command: a scene change it asked for takes effect.
+		Engine.Tick(0);
 		return Show();
 	}
 

@@ -67,6 +67,7 @@ namespace PriveLio
 		static readonly List<Entry> popups = new List<Entry>();
 		static readonly Queue<Entry> queue = new Queue<Entry>();
 		static int closing;
+		static Entry change;
 
 		public static bool EnableAndroidEscapeEvent;
 		public static string Current { get; private set; }
@@ -87,7 +88,9 @@ namespace PriveLio
 				Current = null;
 				LockMessage = null;
 				closing = 0;
+				change = null;
 			};
+			Engine.OnFrame += dt => ApplyChange();
 		}
 
 		public static void Register(string name, Func<GameObject> builder) { builders[name] = builder; }
@@ -104,8 +107,19 @@ namespace PriveLio
 			return go;
 		}
 
+		/// <summary>As a scene switch in the engine, the change takes effect at the end of the frame,
+		/// after the calling code has returned.</summary>
 		public static void ChangeTo(string name, object param = null)
 		{
+			change = new Entry { name = name, param = param };
+		}
+
+		static void ApplyChange()
+		{
+			if (change == null) return;
+			string name = change.name;
+			object param = change.param;
+			change = null;
 			if (Current != null)
 			{
 				GameObject old = Get(Current);

@@ -9,6 +9,7 @@ public class EndlessTests : GameTest
 	{
 		BootToMain();
 		Data.gameData.record.isPurchasedInfiniteMode = true;
+		Do("show");
 		Do("click btnEndless");
 		Assert.Contains("level: Speed 1", Do("show"));
 		Wait(3);
@@ -105,7 +106,7 @@ public class EndlessTests : GameTest
 		GM.Score = 1250;
 		Do("click menuButton");
 		Assert.Contains("text: Main", Do("show"));
-		Do("click btnLevels");
+		Assert.Contains("curCoin: 12\n", Do("click btnLevels"));
 		Assert.Equal("MainScene", Scene.Current);
 		Assert.Equal(12, Coins);
 		Assert.Equal(1250, Data.gameData.record.infBestScore);

@@ -110,6 +110,7 @@ public class TutorialTests : GameTest
 		Do("click btnLevels");
 		GameData.SetCurrentLevel(Data.levelData[index]);
 		Scene.ChangeTo("PlayScene");
+		Do("show");
 		Assert.True(Scene.IsPopupOpen("TutorialPopup"));
 		Wait(1);
 	}
