@@ -146,7 +146,7 @@ public class RewardTests : GameTest
 		Do("click btnOK");
 		Assert.Equal("SkinScene", Scene.Current);
 		Assert.Contains("button: FREE", Do("show"));
-		Do("click button 5");
+		Assert.Contains("skinCount: 2/20\n", Do("click button 5"));
 		Assert.True(Data.skinData[4].record.IsPurchased);
 		Assert.Equal(400, Coins);
 		Assert.DoesNotContain("button: FREE", Do("show"));

@@ -49,6 +49,7 @@ public class SkinWidget : BMRecycler
 		{
 			isFreeSkin = false;
 			Purchase();
+			handler.UpdateCoin(0);
 		}
 		else if (Wallet.GetItemCount("coin") >= skin.cost)
 		{
