@@ -1,5 +1,5 @@
 // Plain stand-ins for the services that are not rebuilt: billing (always unpaid), ads, the platform
-// flags, notifications (kept in a list), terms, sound (kept in a list) and analytics (log lines).
+// flags, notifications (kept in a list and logged), terms, sound (kept in a list) and analytics (log lines).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,13 +44,13 @@ namespace PriveLio
 		public static readonly UncleBill UncleBill = Context.UncleBill;
 	}
 
-	/// <summary>Ads stand-in: only remembers whether ads run.</summary>
+	/// <summary>Ads stand-in: remembers whether ads run and logs it.</summary>
 	public class AdManager
 	{
 		public bool IsRunning { get; private set; }
 		public int SkipSeconds { get; private set; }
-		public void Run() { IsRunning = true; }
-		public void Stop() { IsRunning = false; }
+		public void Run() { IsRunning = true; Debug.Log("ads: started"); }
+		public void Stop() { IsRunning = false; Debug.Log("ads: stopped"); }
 		public void SkipInterstitial(int seconds) { SkipSeconds = seconds; }
 	}
 
@@ -66,7 +66,7 @@ namespace PriveLio
 		public static readonly BMPlatform BMPlatform = new BMPlatform();
 	}
 
-	/// <summary>Notifications stand-in: keeps the scheduled list.</summary>
+	/// <summary>Notifications stand-in: keeps the scheduled list and logs each change.</summary>
 	public static class Alarm
 	{
 		public class Entry
@@ -82,10 +82,20 @@ namespace PriveLio
 		public static void Register(string id, string title, string content, DateTime time, bool repeat)
 		{
 			Scheduled.Add(new Entry { id = id, title = title, content = content, time = time });
+			Debug.Log(string.Format("alarm: {0} at {1:yyyy-MM-dd HH:mm} \"{2} {3}\"", id, time, title, content));
 		}
 
-		public static void Unregister(string id) { Scheduled.RemoveAll(e => e.id == id); }
-		public static void AllUnregister() { Scheduled.Clear(); }
+		public static void Unregister(string id)
+		{
+			Debug.Log("alarm: cleared " + id);
+			Scheduled.RemoveAll(e => e.id == id);
+		}
+
+		public static void AllUnregister()
+		{
+			Debug.Log("alarm: cleared all (" + string.Join(", ", Scheduled.Select(e => e.id)) + ")");
+			Scheduled.Clear();
+		}
 	}
 }
 
