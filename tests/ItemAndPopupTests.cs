@@ -28,8 +28,11 @@ public class ItemAndPopupTests : GameTest
 		Do("click item_bomb");
 		Assert.False(Scene.IsPopupOpen());
 		Assert.Equal(0, Coins);
+		Transform mask = ((PlaySceneHandler)Scene.Get("PlayScene").GetComponent(typeof(PlaySceneHandler))).starMask.transform;
+		float maskX = mask.localPosition.x;
 		Wait(3);
 		Assert.Equal(200, GM.Score);
+		Assert.True(mask.localPosition.x < maskX);
 
 		Do("click item_bomb");
 		Assert.True(Scene.IsPopupOpen("StorePopup"));
@@ -117,7 +120,7 @@ public class ItemAndPopupTests : GameTest
 
 		Do("click Tutorial");
 		Assert.IsType<TutorialManager>(GM);
-		foreach (string step in new[] { "2 2", "2 2", "2 2", "2 2", "2 3", "1 3" })
+		foreach (string step in new[] { "2 2", "2 2", "2 2", "3 4", "2 2", "2 3", "1 3" })
 		{
 			Wait(2);
 			Do("tap " + step);

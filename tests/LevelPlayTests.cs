@@ -64,11 +64,14 @@ public class LevelPlayTests : GameTest
 		Do("tap 1 0");
 		Wait(2);
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+		Do("escape");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
 		Wait(7);
 		Assert.Equal(100, Coins);
-		Do("click closeButton");
+		Do("escape");
 		Wait(2);
 		Assert.Equal(130, Coins);
+		Assert.Equal("LevelScene", Scene.Current);
 	}
 
 	[Fact]

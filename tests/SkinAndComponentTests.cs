@@ -18,6 +18,11 @@ public class SkinTests : GameTest
 		Assert.Contains("skinCount: 2/20", Do("show"));
 		Wait(1.5f);
 		Assert.Equal(1000 - Data.skinData[1].cost, Coins);
+		Do("click button 3");
+		Do("click button 4");
+		Wait(1.5f);
+		Assert.Equal(1000 - Data.skinData[1].cost - Data.skinData[2].cost - Data.skinData[3].cost, Coins);
+		Assert.Contains("curCoin: " + Coins + "\n", Do("show"));
 
 		Do("click button 2");
 		Assert.Equal(1, GameData.ThemeIndex);

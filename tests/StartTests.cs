@@ -87,6 +87,8 @@ public class TutorialTests : GameTest
 		StartLevelWithTutorial(9);
 		TutorialManager tm = (TutorialManager)GM;
 
+		Do("tap 3 4");
+		Assert.Equal(0, tm.Score);
 		Do("tap 2 2");
 		Assert.Equal((40, 3), (tm.Score, tm.BoosterPoint));
 		Wait(1);

@@ -453,8 +453,12 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 
 	void OnEscape()
 	{
+		if(isShowingAni) return;
+		if(isClick) return;
+
+		isClick = true;
 		BMSoundHelper.Play("18_button");
-		if(GameData.IsLevelMode() == true) Scene.ClosePopup("ClearPopup", CLEAR_RESULT.LEVELSCENE);
-		else Scene.ClosePopup("ClearPopup", CLEAR_RESULT.MAINSCENE);
+		if(GameData.IsLevelMode() == true) StartCoroutine(coClosePopup(CLEAR_RESULT.LEVELSCENE));
+		else StartCoroutine(coClosePopup(CLEAR_RESULT.MAINSCENE));
 	}
 }

@@ -25,7 +25,7 @@ public class CountAnimation : MonoBehaviour
         bool needScaleAnimation = true, string numOption = "F0", System.Action callback = null)
     {
         // 카운트 애니메이션이 진행중일때 중복 실행 방지
-        HOTween.Complete(gameObject.GetInstanceID() + "_COUNT_ANIMATION");
+        HOTween.Complete(gameObject.name + "_COUNT_ANIMATION");
 
         if (isFromZero)
         {
@@ -90,13 +90,14 @@ public class CountAnimation : MonoBehaviour
     /// </summary>
     public Sequence DoReverse(int minus, float durationSec, bool needScaleAnimation = true, string numOption = "F0", System.Action callback = null)
     {
+        // 카운트 애니메이션이 진행중일때 중복 실행 방지
+        // Completed before the wallet is read, so a pending deduction in its callback is counted.
+        HOTween.Complete(gameObject.name + "_COUNT_ANIMATION");
         var _wallet = Wallet.GetItemCount("coin");
         num = _wallet;
         // No floor at zero, so subtracting more than the wallet holds counts down into negative
         // numbers.
         var target = _wallet - minus;
-        // 카운트 애니메이션이 진행중일때 중복 실행 방지
-        HOTween.Complete(gameObject.GetInstanceID() + "_COUNT_ANIMATION");
 
         // Scale is reset to one on sequence completion, because the scale tween below has no yoyo
         // and would otherwise stay at 1.2x.

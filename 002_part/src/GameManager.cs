@@ -1061,14 +1061,15 @@ public class GameManager : MonoBehaviour {
 	{
 		if(Scene.IsPopupOpen("TutorialPopup"))
 			return;
+		// Checked before CheckClear, so a game that has ended raises no fail or clear again.
+		if(!IsGameStart)
+			return;
+
 		// CheckClear raises fail or the endless clear on its own and returns false in those cases,
 		// so this exits.
 		if(!CheckClear ()) {
 			return;
 		}
-
-		if(!IsGameStart)
-			return;
 
 		IsGameStart = false;
 		state = GAME_STATE.CLEAR;
@@ -1249,8 +1250,8 @@ public class GameManager : MonoBehaviour {
 	{
 		int _result = 0;
 		
-		// Each colour gets a 100-wide band; _rand is at most colorCount*100 - 1, and 0 to 100
-		// inclusive maps to colour 1.
+		// Each colour gets a 100-wide band; _rand is at most colorCount*100 - 1, and 0 to 99 maps
+		// to colour 1.
 		int _percent = currentLevel.colorCount * 100;
 		int _rand = UnityEngine.Random.Range(0, _percent);
 		int _per = 0;
@@ -1258,7 +1259,7 @@ public class GameManager : MonoBehaviour {
 		for(int i = 1; i < currentLevel.colorCount+1; i++)
 		{
 			_per += 100;
-			if(_rand <= _per)
+			if(_rand < _per)
 			{
 				_result = i;
 				break;

@@ -34,9 +34,8 @@ public class HintInfo : MonoBehaviour
 		// or old hints would leak in.
 		hintBoard.Clear();
 		colorList.Clear();
-		// colorList becomes the caller's list itself; clearing it above only empties the previous
-		// list, and clearing it later would empty the caller's board.
-		colorList = _bd;
+		// colorList is a copy of the caller's list, so clearing it leaves the caller's board alone.
+		colorList = new List<Board>(_bd);
 		
 		for(int i=0; i<_bd.Count; i++)
 		{
@@ -63,7 +62,7 @@ public class HintInfo : MonoBehaviour
 		List<MatchData> hintList = new List<MatchData>();
 		List<Board> matchTile = null;
 		colorList.Clear();
-		colorList = _board;
+		colorList = new List<Board>(_board);
 		for(int i=0; i<_board.Count; i++)
 		{
 			// A tile already placed in a pair is skipped, so each pair is counted once.

@@ -96,7 +96,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 			if (isDownScale)
 				SetUpScale();
 			else	
-				SetDownScale();
+				SetUpScale();
 		}
 		else
 		{

@@ -16,6 +16,7 @@ public class MatchData {
 
 	public MatchData(List<Board> _list)
 	{
+		colorIndex = -1;
 		hintList = _list;
 	}
 

@@ -25,7 +25,7 @@ public class MyCoin : MonoBehaviour
 		
 		curCoin.GetComponent<CountAnimation>().Do(endNumber, 1.0f, false, false, true, "F0");
 	
-		// This text is set right after the count animation starts.
-		curCoin.text = _coin.ToString();		
+		// This text is set to the final balance right after the count animation starts.
+		curCoin.text = endNumber.ToString();		
 	}
 }

@@ -455,6 +455,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
     void OnHintComplete()
     {
         gameManager.IsStopTime = false;
+        HOTween.Play("mask");
         btnHint.GetComponent<tk2dSprite>().color = new Color(1f,1f,1f,1f);
         btnHint.GetComponent<BoxCollider>().enabled = true;
         hintCost.text = String.Format("{0}", (int)(100 * Mathf.Pow(2, GameData.HintUseCount )));
@@ -648,8 +649,10 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
                 HOTween.Play("mask");
                 gameManager.SetBlindMode();
 
-                // A true result means the player is leaving to the main scene. Endless mode saves
-                // its record before leaving.
+                // A true result means the player is leaving to the main scene, which ends the stage.
+                // Endless mode saves its record before leaving.
+                if((bool)result)
+                    DWATTHelper.endStageEvent(false, -1);
                 if((bool)result && !GameData.IsLevelMode())
                 {
                     gameManager.SaveRecord();

@@ -100,8 +100,9 @@ public class TutorialManager : GameManager
     {
         if (type.Equals("rule") || type.Equals("full"))
         {
-            // Steps 1 to 3 are the crossing stages, all answered at the centre cell.
-            if (Step == 1 || Step == 2 || Step == 3)
+            // Steps 1 to 3 are the crossing stages and step 4 the three-tile stage, all answered at
+            // the centre cell.
+            if (Step == 1 || Step == 2 || Step == 3 || Step == 4)
             {
                 if (this[_pt] != this[2, 2])
                     return;
@@ -119,7 +120,12 @@ public class TutorialManager : GameManager
         }
         else
         {
-            if (Step == 2)
+            if (Step == 1)
+            {
+                if (this[_pt] != this[2, 2])
+                    return;
+            }
+            else if (Step == 2)
             {
                 if (this[_pt] != this[2, 3])
                     return;

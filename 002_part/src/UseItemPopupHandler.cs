@@ -123,6 +123,7 @@ public class UseItemPopupHandler : MonoBehaviour, IPopupWnd
 	
 	void OnEscape()
 	{
+		if( isClick ) return;
 		BMSoundHelper.Play( "21_popupOut", false );
 
 		Scene.ClosePopup( "UseItemPopup", "close" );
