@@ -93,10 +93,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 	{
 		if (tweenDuration <= 0.0f)
 		{
-			if (isDownScale)
-				SetUpScale();
-			else	
-				SetUpScale();
+			SetUpScale();
 		}
 		else
 		{
