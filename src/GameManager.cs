@@ -54,11 +54,6 @@ public class GameManager : MonoBehaviour {
 	private float guideTime = 4.0f;
 
 
-	public GameManager()
-	{
-	}
-
-
 	void Awake() 
 	{
 		GameData.GM = this;
@@ -69,7 +64,6 @@ public class GameManager : MonoBehaviour {
 		{
 			for(int j = 0; j < WIDTH; j ++)
 			{
-				int CurIdx = WIDTH * i + j;
 				// Columns step 1.225 apart from -4.9; rows step 1.22 apart, so row 0 sits at -6.0
 				// and row 10 at 6.2.
 				Vector3 pos = new Vector3(-4.9f + 1.225f * j,  i - 5.5f + 0.22f * i - 0.5f, 0);
@@ -356,7 +350,7 @@ public class GameManager : MonoBehaviour {
 					if(PenaltyCount > 40)
 						_num = 32;
 					else
-						_num = (int)(PenaltyCount / 5) * 4;
+						_num = PenaltyCount / 5 * 4;
 
 					if(_num == 0)
 						_num = 2;
@@ -434,7 +428,7 @@ public class GameManager : MonoBehaviour {
 
 		info.Score = Score;
 		// Score / 100 is integer division, so 1,250 points earn 12 coins.
-		info.RewardCoin = (int)Mathf.Floor(Score / 100);
+		info.RewardCoin = Score / 100;
 
 		Wallet.Gain("coin", info.RewardCoin);
 		Wallet.Save();
@@ -542,10 +536,9 @@ public class GameManager : MonoBehaviour {
 	{
 		// Each unused column shifts the board by 0.6 to the right: a board 7 columns wide gives 2
 		// * 0.6 = 1.2.
-		int num = 9 - maxX;
+		int num = WIDTH - maxX;
 		
-		Vector3 pos;
-		pos = new Vector3();
+		Vector3 pos = new Vector3();
 		pos.x = num * 0.6f;
 
 		if(maxY < 9)
@@ -614,34 +607,34 @@ public class GameManager : MonoBehaviour {
 		int doubleClearSet = 0;
 		bool isDouble = false;
 
-		Board _bd = bd.GetUpBoard();
-		Board _bd2 = bd.GetDownBoard();
-		Board _bd3 = bd.GetLeftBoard();
-		Board _bd4 = bd.GetRightBoard();
+		Board upBoard = bd.GetUpBoard();
+		Board downBoard = bd.GetDownBoard();
+		Board leftBoard = bd.GetLeftBoard();
+		Board rightBoard = bd.GetRightBoard();
 
-		if(_bd != null)
+		if(upBoard != null)
 		{
 			// A neighbour's ColorIndex must be a key of colorDict (1 to 8), or the lookup throws.
-			colorDict[_bd.ColorIndex] ++;
-			targets.Add(_bd);
+			colorDict[upBoard.ColorIndex] ++;
+			targets.Add(upBoard);
 		}
 		
-		if(_bd2 != null)
+		if(downBoard != null)
 		{
-			colorDict[_bd2.ColorIndex] ++;
-			targets.Add(_bd2);
+			colorDict[downBoard.ColorIndex] ++;
+			targets.Add(downBoard);
 		}
 		
-		if(_bd3 != null)
+		if(leftBoard != null)
 		{
-			colorDict[_bd3.ColorIndex] ++;
-			targets.Add(_bd3);
+			colorDict[leftBoard.ColorIndex] ++;
+			targets.Add(leftBoard);
 		}
 		
-		if(_bd4 != null)
+		if(rightBoard != null)
 		{
-			colorDict[_bd4.ColorIndex] ++;
-			targets.Add(_bd4);
+			colorDict[rightBoard.ColorIndex] ++;
+			targets.Add(rightBoard);
 		}
 		
 		for(int i = 1; i < colorDict.Count+1; i ++)
@@ -689,37 +682,36 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	private List<Board> FindColorTile(Board bd, bool isForGuide)
 	{
-		int _num = 0;
 		List<Board> targets = new List<Board>();
 		List<Board> clear = new List<Board>();
 		
-		Board _bd = bd.GetUpBoard();
-		Board _bd2 = bd.GetDownBoard();
-		Board _bd3 = bd.GetLeftBoard();
-		Board _bd4 = bd.GetRightBoard();
+		Board upBoard = bd.GetUpBoard();
+		Board downBoard = bd.GetDownBoard();
+		Board leftBoard = bd.GetLeftBoard();
+		Board rightBoard = bd.GetRightBoard();
 
-		if(_bd != null)
+		if(upBoard != null)
 		{
-			colorDict[_bd.ColorIndex] ++;
-			targets.Add(_bd);
+			colorDict[upBoard.ColorIndex] ++;
+			targets.Add(upBoard);
 		}
 		
-		if(_bd2 != null)
+		if(downBoard != null)
 		{
-			colorDict[_bd2.ColorIndex] ++;
-			targets.Add(_bd2);
+			colorDict[downBoard.ColorIndex] ++;
+			targets.Add(downBoard);
 		}
 		
-		if(_bd3 != null)
+		if(leftBoard != null)
 		{
-			colorDict[_bd3.ColorIndex] ++;
-			targets.Add(_bd3);
+			colorDict[leftBoard.ColorIndex] ++;
+			targets.Add(leftBoard);
 		}
 		
-		if(_bd4 != null)
+		if(rightBoard != null)
 		{
-			colorDict[_bd4.ColorIndex] ++;
-			targets.Add(_bd4);
+			colorDict[rightBoard.ColorIndex] ++;
+			targets.Add(rightBoard);
 		}
 		
 		for(int i = 1; i < colorDict.Count+1; i ++)
@@ -754,17 +746,15 @@ public class GameManager : MonoBehaviour {
 			return;
 
 		isShowGuide = true;
-		List<Board> matchLists = new List<Board>(); 
 		List<Board> colorBds = GetColorTiles();
 		// Only the first hint point is shown; no hint points means no guide, but isShowGuide stays
 		// set until StopGuide.
-		matchLists = hintInfo.GetHintPoints(colorBds);
+		List<Board> matchLists = hintInfo.GetHintPoints(colorBds);
 
 		if(matchLists.Count <= 0)
 			return;
 		
-		List<Board> _colorBd = new List<Board>();
-		_colorBd = FindColorTile(matchLists[0], true);
+		List<Board> _colorBd = FindColorTile(matchLists[0], true);
 
 		for (int i = 0; i < _colorBd.Count; i++) {
 			_colorBd[i].ShakeTile();
@@ -1141,7 +1131,7 @@ public class GameManager : MonoBehaviour {
 			else
 			{
 				info.Score = Score;
-				info.RewardCoin = (int)Mathf.Floor(Score / 100);
+				info.RewardCoin = Score / 100;
 				state = GAME_STATE.CLEAR;
 				band.gameObject.SetActive(true);
 				band.Do("complete", delegate {
