@@ -12,7 +12,7 @@ public class TutorialManager : GameManager
     /// Step value for which a coroutine was last started; a tap while it still equals Step is
     /// ignored, so one stage cannot be fired twice before Step++ runs.
     /// </summary>
-    private int _sss = -1;
+    private int startedStep = -1;
     /// <summary>
     /// Board layouts are 25 cells read row by row (index = y * 5 + x) and passed to
     /// Board.SetupBoard one per cell; -1 appears as the default, other values are tile codes.
@@ -220,7 +220,7 @@ public class TutorialManager : GameManager
             OnClickEffect();
             // The click effect still plays, but a second tap in the same stage does not restart
             // the coroutine.
-            if (_sss == Step)
+            if (startedStep == Step)
                 return;
             if (FindColorTile(this[_pt]))
             {
@@ -240,7 +240,7 @@ public class TutorialManager : GameManager
                 }
                 // Recorded before StartCoroutine so further taps are blocked until the coroutine
                 // increments Step.
-                _sss = Step;
+                startedStep = Step;
                 StartCoroutine(coroutine);
             }
         }
@@ -325,16 +325,16 @@ public class TutorialManager : GameManager
         if (Step == 0)
         {
 
-            (this[0, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[0, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 0].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[2, 1].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[2, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[3, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[4, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[4, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
+            this[0, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[0, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 0].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[2, 1].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[2, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[3, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[4, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[4, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
 
             yield return new WaitForSeconds(0.2f);
             boosterGauge.gameObject.SetActive(true);
@@ -356,10 +356,10 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[1, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[2, 1].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[2, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[3, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[1, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[2, 1].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[2, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[3, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
 
             yield return new WaitForSeconds(0.2f);
 
@@ -382,10 +382,10 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[0, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[1, 0].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[1, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[4, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[0, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[1, 0].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[1, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[4, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
 
             yield return new WaitForSeconds(0.2f);
             txtExplain.text = "^CFFFFFFFFYou can also ^C1FCFC1FFmatch\n2 pairs of tiles ^CFFFFFFFFat once.";
@@ -407,8 +407,8 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[0, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[4, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[0, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[4, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
             yield return new WaitForSeconds(1.2f);
             txtExplain.text = "^CFFFFFFFFFill up the ^C1FCFC1FFgauge ^CFFFFFFFFcompletely\nto get ^C1FCFC1FFbonus coins.";
             yield return new WaitForSeconds(2f);
@@ -490,16 +490,16 @@ public class TutorialManager : GameManager
             // this board.
             SetTutorialBoard(STEP2);
 
-            (this[0, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[0, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 0].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[1, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[2, 1].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[2, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[3, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[4, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
-            (this[4, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = shadow;
+            this[0, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[0, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 0].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[1, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[2, 1].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[2, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[3, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[4, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
+            this[4, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = shadow;
 
             yield return new WaitForSeconds(0.2f);
             boosterGauge.gameObject.SetActive(true);
@@ -520,10 +520,10 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[1, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[2, 1].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[2, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[3, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[1, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[2, 1].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[2, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[3, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
 
             yield return new WaitForSeconds(0.2f);
 
@@ -546,10 +546,10 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[0, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[1, 0].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[1, 4].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[4, 3].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[0, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[1, 0].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[1, 4].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[4, 3].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
 
             yield return new WaitForSeconds(0.2f);
             txtExplain.text = "^CFFFFFFFFYou can also ^C1FCFC1FFmatch\n2 pairs of tiles ^CFFFFFFFFat once.";
@@ -570,8 +570,8 @@ public class TutorialManager : GameManager
             HOTween.To(finger.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.zero));
             yield return new WaitForSeconds(0.2f);
 
-            (this[0, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
-            (this[4, 2].ColorTile.transform).GetComponent<tk2dSprite>().color = origin;
+            this[0, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
+            this[4, 2].ColorTile.transform.GetComponent<tk2dSprite>().color = origin;
             yield return new WaitForSeconds(1.2f);
             txtExplain.text = "^CFFFFFFFFFill up the ^C1FCFC1FFgauge ^CFFFFFFFFcompletely\nto get ^C1FCFC1FFbonus coins.";
             yield return new WaitForSeconds(2f);
@@ -593,11 +593,9 @@ public class TutorialManager : GameManager
     /// </summary>
     void FlashGuide(int[] pts)
     {
-        int k = 0;
         for(int i = 0; i < pts.Length; i+=2)
         {
             this[pts[i],pts[i+1]].TurnOnGuideLoop();
-            k++;
         }
     }
     /// <summary>
