@@ -33,8 +33,7 @@ public class HintInfo : MonoBehaviour
 		// hintBoard accumulates across FindMatchTile calls, so it must be emptied before each scan
 		// or old hints would leak in.
 		hintBoard.Clear();
-		colorList.Clear();
-		// colorList is a copy of the caller's list, so clearing it leaves the caller's board alone.
+		// colorList is a copy of the caller's list, so the caller's board is never changed here.
 		colorList = new List<Board>(_bd);
 		
 		for(int i=0; i<_bd.Count; i++)
@@ -60,14 +59,12 @@ public class HintInfo : MonoBehaviour
 	List<MatchData> GetHintTile(List<Board> _board)
 	{
 		List<MatchData> hintList = new List<MatchData>();
-		List<Board> matchTile = null;
-		colorList.Clear();
 		colorList = new List<Board>(_board);
 		for(int i=0; i<_board.Count; i++)
 		{
 			// A tile already placed in a pair is skipped, so each pair is counted once.
 			if(IsContain(hintList, _board[i])) continue;
-			matchTile = FindMatchTile(_board[i]);
+			List<Board> matchTile = FindMatchTile(_board[i]);
 			if(matchTile.Count >= 2)
 			{
 				hintList.Add(new MatchData(matchTile));
@@ -123,9 +120,8 @@ public class HintInfo : MonoBehaviour
 					continue;
 				}
 				
-				// Y values are ints, so the division truncates before Round; for Y 2 and 5 the
-				// hint cell is Y 3.
-				hintBoard.Add(GameData.GM[new Point(_bd.X, (int)Mathf.Round((_bd.Y + colorList[i].Y)/2))]);
+				// Y values are ints, so the division truncates; for Y 2 and 5 the hint cell is Y 3.
+				hintBoard.Add(GameData.GM[new Point(_bd.X, (_bd.Y + colorList[i].Y)/2)]);
 				matchTile.Add(colorList[i]);
 				break;
 			}
@@ -161,7 +157,7 @@ public class HintInfo : MonoBehaviour
 					continue;
 				}
 				
-				hintBoard.Add(GameData.GM[new Point((int)Mathf.Round((_bd.X + colorList[i].X)/2), _bd.Y)]);
+				hintBoard.Add(GameData.GM[new Point((_bd.X + colorList[i].X)/2, _bd.Y)]);
 				matchTile.Add(colorList[i]);
 				break;
 			}
