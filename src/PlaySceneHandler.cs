@@ -171,10 +171,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
     /// </summary>
     private void ResetGame(bool isReStart=false)
 	{
-        if(GameData.IsLevelMode())
-        {
-        }
-        else
+        if(!GameData.IsLevelMode())
         {
             currentLevel = null;
 
@@ -302,7 +299,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
             if(isTimePassed[i])
                 continue;
             
-            GameObject obj      = stars[i].transform.Find("star").gameObject;
+            GameObject star     = stars[i].transform.Find("star").gameObject;
             GameObject text     = stars[i].transform.Find("text").gameObject;
             GameObject shadow   = stars[i].transform.Find("shadow").gameObject;
             ParticleSystem particle = stars[i].transform.Find("particle").GetComponent<ParticleSystem>();
@@ -311,13 +308,13 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
             // Every star therefore pops together, with its visuals switched on by its callback.
             seq.AppendCallback (()=>
                 {
-                    obj.SetActive(true);
+                    star.SetActive(true);
                     shadow.SetActive(true);
                     text.SetActive(false);
                     particle.Play();
                 });
             seq.Insert (0,
-                HOTween.From(   obj.transform, .2f, new TweenParms().Prop("localScale", new Vector3(0,0,0)).Ease(EaseType.EaseOutBack))
+                HOTween.From(   star.transform, .2f, new TweenParms().Prop("localScale", new Vector3(0,0,0)).Ease(EaseType.EaseOutBack))
             );
 
             isTimePassed[i] = true;
@@ -352,8 +349,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene
         if(!gameManager.IsGameStart)
             return;
 
-        Vector3 targetPos;
-        targetPos = orgMask;
+        Vector3 targetPos = orgMask;
         targetPos.x -= 2.15f;
         // The tween carries the Id "mask" so that pause, help and popups can Pause, Play or Kill
         // it by name.
