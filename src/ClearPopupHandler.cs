@@ -40,7 +40,7 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 	/// gift animation ends.
 	/// </summary>
 	bool isShowingAni;
-	int cnt;
+	int starSoundCount;
 	
 	public void DoDataExchange()
 	{
@@ -81,14 +81,13 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 				title.text = "Perfect!";
 				title.transform.localPosition = new Vector3(0.6f, 5.8f, 0);
 			} else {
-				int tmp = UnityEngine.Random.Range(0, sentences.Length);
-				title.text = string.Format("{0}", sentences[tmp]);
+				title.text = sentences[UnityEngine.Random.Range(0, sentences.Length)];
 			}
 
-			float gab = 20;
+			float gap = 20;
 			// Each star fills 20 units of a 20-star cycle, plus 50 as a base, e.g. 27 stars give
 			// 7*20+50 = 190.
-			float len = (sum % 20) * gab;
+			float len = (sum % 20) * gap;
 			len += 50;
 			bar.dimensions = new Vector3(len, 70);
 			StartCoroutine(coClearAnimate());
@@ -102,8 +101,7 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 				title.text = "New Best!";
 				StartCoroutine(coClearAnimate());
 			} else {
-				int tmp = UnityEngine.Random.Range(0, sentences.Length);
-				title.text = string.Format("{0}", sentences[tmp]);
+				title.text = sentences[UnityEngine.Random.Range(0, sentences.Length)];
 			}
 			UpdateText();
 		}
@@ -216,7 +214,7 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 			}
 		});
 		// Reset before the sound coroutines start so they play star1, star2, star3 in order.
-		cnt = 0;
+		starSoundCount = 0;
 		for(int i = 0; i < grade; ++i)
 		{
 			// Stars appear 0.3 s apart; the first delay of -0.1 s starts it at once.
@@ -338,20 +336,20 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 		// Sound leads the star tween by the same 0.1 s as its Delay; the first star has no lead.
 		if(_delay > 0) _delay -= 0.1f;
 		yield return new WaitForSeconds(_delay);
-		if(cnt == 0)
+		if(starSoundCount == 0)
 		{
 			BMSoundHelper.Play("14_star1");
 		}
-		else if(cnt == 1)
+		else if(starSoundCount == 1)
 		{
 			BMSoundHelper.Play("15_star2");
 		}
-		else if(cnt == 2)
+		else if(starSoundCount == 2)
 		{
 			BMSoundHelper.Play("16_star3");
 		}
 		
-		cnt++;
+		starSoundCount++;
 	}
 
 
@@ -373,21 +371,21 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 			timeOrScore.GetComponent<CountAnimation>().Do(score, 1f, false, true, false, "F0", null);
 			timeOrScore.text = score.ToString();
 			
-			var spadesBest = DataContainer<Data.Root>.Data.gameData.record.infBestScore;
+			var bestScore = DataContainer<Data.Root>.Data.gameData.record.infBestScore;
 			// A best of 0 means no record yet, so the current score is shown as best.
-			if(spadesBest == 0)
+			if(bestScore == 0)
 			{
 				txtBest.text = string.Format("{0}", score);
 			}
 			else
 			{
-				if(score > spadesBest)
+				if(score > bestScore)
 				{
 					txtBest.text = string.Format("{0}", score);
 				}
 				else
 				{
-					txtBest.text = string.Format("{0}", spadesBest);
+					txtBest.text = string.Format("{0}", bestScore);
 				}
 			}
 		}
@@ -396,13 +394,12 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 	IEnumerator coClosePopup(CLEAR_RESULT param)
 	{
 		var goCoin = BMPool.GetItem<MoveCoin>("MoveCoin");
-		goCoin.transform.position = txtCoin.transform.Find("coin").transform.position;
+		goCoin.transform.position = txtCoin.transform.Find("coin").position;
 		goCoin.MoveTo(myCoin.transform.position);
 
-		int getCoin = 0;
 		// The counter shows booster and clear coins together; the wallet adds the same two sums
 		// separately below.
-		getCoin = GameData.GM.BoosterCount * 10 + coin;
+		int getCoin = GameData.GM.BoosterCount * 10 + coin;
 		
 		yield return new WaitForSeconds(0.7f);
 		

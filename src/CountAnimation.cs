@@ -143,7 +143,7 @@ public class CountAnimation : MonoBehaviour
 
     void UpdateText(string numOption)
     {
-        text.text = string.Format("{0}", num.ToString(numOption));
+        text.text = num.ToString(numOption);
     }
 
     void UpdateTimeText(string numOption)
