@@ -71,7 +71,7 @@ public class DailyRewardPopupHandler : MonoBehaviour, IPopupWnd
 				gift.gameObject.SetActive(false);
 				
 				txtDay.color = new Color(124/255f, 139/255f, 194/255f, 255/255f);
-				txtDay.text = string.Format("Day " + (i + 1));
+				txtDay.text = "Day " + (i + 1);
 				check.SetActive(true);
 				hover.SetActive(true);
 				coin.SetActive(true);
@@ -84,7 +84,7 @@ public class DailyRewardPopupHandler : MonoBehaviour, IPopupWnd
 				gift.gameObject.SetActive(true);
 				
 				txtDay.color = new Color(255/255f, 255/255f, 255/255f, 255/255f);
-				txtDay.text = string.Format("Day " + (i + 1));
+				txtDay.text = "Day " + (i + 1);
 				check.SetActive(false);
 				hover.SetActive(false);
 				coin.SetActive(false);
@@ -175,8 +175,6 @@ public class DailyRewardPopupHandler : MonoBehaviour, IPopupWnd
 	
 	private void OnClick(tk2dUIItem item)
 	{
-		string name = item.gameObject.name;
-
 		// On day index 1 the popup closes with true and skips the coin payout in ClosePopup.
 		if(rewardDay == 1)
 		{

@@ -26,8 +26,6 @@ public class GiftPopupHandler : MonoBehaviour, IPopupWnd
 	
 	private void OnClick(tk2dUIItem item)
 	{
-		string name = item.gameObject.name;
-		
 		// The unlock is saved before closing, so it holds even if the next scene fails to load.
 		DataContainer<Data.Root>.Data.skinData[15].record.IsPurchased = true;
 		DataContainer<Data.Root>.Data.skinData[15].SaveContext();

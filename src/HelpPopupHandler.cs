@@ -66,8 +66,6 @@ public class HelpPopupHandler : MonoBehaviour, IPopupWnd
 
 	void OnClick( tk2dUIItem item )
 	{
-		string name = item.gameObject.name;
-
 		BMSoundHelper.Play( "18_button", false );
 
 		// Any tk2dUI item that routes here closes the popup; the item's name is not checked.

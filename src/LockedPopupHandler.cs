@@ -58,7 +58,7 @@ public class LockedPopupHandler : MonoBehaviour, IPopupWnd
 			// icon.
 			title.scale = Vector3.one * 0.5f;
 			title.transform.localPosition = new Vector3( 0.58f, 6.13f, -1f );
-			title.transform.Find( "icon" ).transform.localPosition = new Vector3( -2.09f, 0.1f, 0 );
+			title.transform.Find( "icon" ).localPosition = new Vector3( -2.09f, 0.1f, 0 );
 
 			content.transform.Find( "lock" ).gameObject.SetActive( true );
 
@@ -78,7 +78,7 @@ public class LockedPopupHandler : MonoBehaviour, IPopupWnd
 			title.text = "Coming Soon";
 			title.scale = Vector3.one * 0.4f;
 			title.transform.localPosition = new Vector3( 0.3f, 6.13f, -1f );
-			title.transform.Find( "icon" ).transform.localPosition = new Vector3( -2.79f, 0.1f, 0 );
+			title.transform.Find( "icon" ).localPosition = new Vector3( -2.79f, 0.1f, 0 );
 
 			content.transform.Find( "lock" ).gameObject.SetActive( false );
 			content.text = "Please wait, the Time mode\nis coming soon.";
@@ -92,7 +92,7 @@ public class LockedPopupHandler : MonoBehaviour, IPopupWnd
 			title.text = "Locked";
 			title.scale = Vector3.one * 0.5f;
 			title.transform.localPosition = new Vector3( 0.58f, 6.13f, -1f );
-			title.transform.Find( "icon" ).transform.localPosition = new Vector3( -2.09f, 0.1f, 0 );
+			title.transform.Find( "icon" ).localPosition = new Vector3( -2.09f, 0.1f, 0 );
 
 			content.transform.Find( "lock" ).gameObject.SetActive( false );
 			content.text = "You need to unlock\nthe Level mode.";

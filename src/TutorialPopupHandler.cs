@@ -36,13 +36,13 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 
 		if ( type.Equals( "full" ) )
 		{
-			congrateForm.transform.Find( "content" ).transform.localPosition = new Vector3( 0, -2.04f, 0 );
+			congrateForm.transform.Find( "content" ).localPosition = new Vector3( 0, -2.04f, 0 );
 			congrateForm.transform.Find( "line" ).gameObject.SetActive( false );
 			congrateForm.transform.Find( "reward" ).gameObject.SetActive( false );
 		}
 		else
 		{
-			congrateForm.transform.Find( "content" ).transform.localPosition = new Vector3( 0, -1.18f, 0 );
+			congrateForm.transform.Find( "content" ).localPosition = new Vector3( 0, -1.18f, 0 );
 			congrateForm.transform.Find( "line" ).gameObject.SetActive( true );
 			congrateForm.transform.Find( "reward" ).gameObject.SetActive( true );
 		}
@@ -99,8 +99,6 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 
 	void OnClick( tk2dUIItem item )
 	{
-		string name = item.gameObject.name;
-
 		if ( type.Equals( "rule" ) )
 		{
 			// The coins are granted only once for each tutorial, guarded by a saved flag; "full"
