@@ -31,14 +31,14 @@ public class PushAlarm : MonoBehaviour
 	{
 		// Round-tripping through a string trims install time to whole seconds before adding 12
 		// hours.
-		string ID = PriveLio.Profile.InstallTime.ToString("yyyy/MM/dd HH:mm:ss");
-		System.DateTime test = System.DateTime.Parse(ID);
-		System.DateTime month = test.AddHours(12);
+		string installStr = PriveLio.Profile.InstallTime.ToString("yyyy/MM/dd HH:mm:ss");
+		System.DateTime installTime = System.DateTime.Parse(installStr);
+		System.DateTime alarmTime = installTime.AddHours(12);
 		
 		string title = "Two Tiles";
 		string content = "[SPECIAL GIFT] You can get a new tile theme! Come back now!";
 		
-		Alarm.Register("GiftNoti", title, content, month, false);
+		Alarm.Register("GiftNoti", title, content, alarmTime, false);
 	}
 	
 	// 7 Day Event Noti
@@ -52,7 +52,6 @@ public class PushAlarm : MonoBehaviour
 		
 		// 게임 설치일 ~ 오늘까지 몇일인가
 		System.TimeSpan result = System.DateTime.Parse(nowDate) - System.DateTime.Parse(installDate);
-		int totalDay = result.Days;
 		
 		
 		// 7일 지난 후는 Push를 보내지 않는다.
@@ -67,7 +66,7 @@ public class PushAlarm : MonoBehaviour
 		string title 		= "[7 DAY EVENT]";
 		//알림 날짜 리턴
 		System.DateTime date = System.DateTime.Now;
-		System.DateTime month = date.AddDays(1f); // Next day
+		System.DateTime alarmTime = date.AddDays(1f); // Next day
 		
 		if(result.Days <= 5)
 		{
@@ -88,7 +87,7 @@ public class PushAlarm : MonoBehaviour
 			content = "Get daily reward and match Two Tiles! It ends today!";
 		}
 		
-		Alarm.Register("7RewardNoti", title, content, month, false);
+		Alarm.Register("7RewardNoti", title, content, alarmTime, false);
 		
 		
 	}
@@ -114,8 +113,8 @@ public class PushAlarm : MonoBehaviour
 		//[알림 설정] 날마다 반복 9일 동안 한다.
 		for (int i = 1; i < 10; i++)
 		{
-			System.DateTime month = date.AddDays(i).AddHours(18).AddMinutes(randomTime);
-			Alarm.Register("DailyNoti", title, content, month, false);
+			System.DateTime alarmTime = date.AddDays(i).AddHours(18).AddMinutes(randomTime);
+			Alarm.Register("DailyNoti", title, content, alarmTime, false);
 		}
 	}
 	
