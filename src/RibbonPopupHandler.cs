@@ -37,7 +37,7 @@ public class RibbonPopupHandler : MonoBehaviour, IPopupWnd
 		}
 
 		SetMissionTile();
-		AnimateionPopup();
+		AnimationPopup();
 	}
 	
 	public void OnLeavePopup()
@@ -72,7 +72,7 @@ public class RibbonPopupHandler : MonoBehaviour, IPopupWnd
 		content.localPosition = new Vector3( pos - count * 0.7f, -1f, -0.5f );
 	}
 
-	void AnimateionPopup()
+	void AnimationPopup()
 	{
 		form.localPosition = new Vector3( 0, 15.0f, 0 );
 

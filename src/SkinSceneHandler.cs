@@ -130,7 +130,7 @@ public class SkinSceneHandler : MonoBehaviour, IGameScene
         positionVector.z = -1.0f;
 
 
-        int cnt = 0;
+        int lastIndex = 0;
 
         scrollableArea.VisibleAreaLength = 13f;
         for (int i = 0; i < DataContainer<Root>.Data.skinData.Length; i++) {
@@ -148,17 +148,17 @@ public class SkinSceneHandler : MonoBehaviour, IGameScene
             }
 
             widget.SetSkinInfo(DataContainer<Root>.Data.skinData[i]);
-            cnt = i;
+            lastIndex = i;
 
             // Rows are 4 units apart. ContentLength uses the last index, so for example 20 skins
             // give 19*4+3 = 79.
             positionVector.y = 6.3f - i*4;
-            widget.gameObject.transform.localPosition = positionVector;
+            widget.transform.localPosition = positionVector;
 
         
         }
 
-        scrollableArea.ContentLength = cnt*4 + 3;
+        scrollableArea.ContentLength = lastIndex*4 + 3;
     }
 
     private void UpdateWidget() {
