@@ -4,8 +4,6 @@ using Facebook.Unity;
 
 public class Director : MonoBehaviour
 {
-    static InitDelegate ahd = null;
-
     /// <summary>
     /// Set-up that must come before Start: data set, platform, Facebook SDK, and the terms prompt
     /// for Korean systems.

@@ -114,11 +114,10 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 		
 		isTweeningUp = forUp;
 		
-		Vector3 desScale = Vector3.zero;
 		float scale = isDownScale ? onDownScale : onUpScale;
 		// With defaults, pressing targets 1.1 times rest size, or 0.9 when isDownScale is set;
 		// releasing returns to rest.
-		desScale = forUp ? targetUpScale : targetUpScale * scale;
+		Vector3 desScale = forUp ? targetUpScale : targetUpScale * scale;
 		
 		TweenParms tp = new TweenParms()
 			.Id(TWEEN_KEY + gameObject.name)					

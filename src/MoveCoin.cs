@@ -6,9 +6,7 @@ public class MoveCoin : BMRecycler
 // Move Coin
 	public void MoveTo(Vector3 targetPos)
 	{
-		Vector3 pos;
-		pos = new Vector3();
-		pos = targetPos;
+		Vector3 pos = targetPos;
 		// Offsets left by 0.4 and to z -20 so the coin lands beside the target and draws in front.
 		pos.x = pos.x - 0.4f;
 		pos.z = -20;
